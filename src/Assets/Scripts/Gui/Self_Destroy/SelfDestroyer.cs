@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SelfDestroyer : MonoBehaviour {
+
+    public void Destroy()
+    {
+        Destroy(gameObject);
+    }
+
+}
