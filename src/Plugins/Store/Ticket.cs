@@ -61,8 +61,7 @@ namespace Market
 			equipped	= node["Equipped"].AsBool;
 			quantity 	= node["Quantity"].AsFloat;
 
-			if( quantity != 0 )
-				Store.Instance.Give(this, quantity);
+			Quantity = quantity;
             Store.Instance.Equip(this);
 		}
 

@@ -24,18 +24,22 @@ public class MenuPause : MonoBehaviour {
 
     void PlayClick(Button button, Vector3 pointer)
     {
+        InGameGUI.Instance.onBack();
     }
 
     void BuyClick(Button button, Vector3 pointer)
     {
+        ((StoreGUIHandler)FindObjectOfType(typeof(StoreGUIHandler))).openStore();
     }
     
     void LevelsClick(Button button, Vector3 pointer)
     {
+        InGameGUI.Instance.gotoLevels();
     }
 	
 	void RetryClick(Button button, Vector3 pointer)
     {
+        InGameGUI.Instance.retryLevel();
     }
 	
 	void Update()

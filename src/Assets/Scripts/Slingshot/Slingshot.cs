@@ -146,7 +146,7 @@ public class Slingshot : MonoBehaviour
     private void OnPointerDown( Vector2 point )
     {
 
-		if (_character != null && ( _character._State == Character.State.Charging || _character._State == Character.State.Charged ))
+		if (_character != null && ( _character._State == Character.STATE_CHARGINGSLINGSHOT || _character._State == Character.STATE_WAITINGSLINGSHOT ))
 		{
             Vector3 mp = Camera.main.ScreenToWorldPoint(point);
             Collider2D col = Physics2D.OverlapPoint(new Vector2(mp.x,mp.y), 1 << this.gameObject.layer);
