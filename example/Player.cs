@@ -94,10 +94,9 @@ public static class Player
 
 	static Vector2 ScreenOf(string name)
 	{
-		Vector3 screen;
-		GameObject go = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).OrderBy(g => OnScreen(g, out screen) ? 0 : 1).FirstOrDefault();
-		if (go == null) throw new ArgumentException("nothing named " + name + " is on the screen");
-		OnScreen(go, out screen);
+		Vector3 screen = Vector3.zero;
+		if (!Engine.Objects.Any(g => g.name == name && g.activeInHierarchy && OnScreen(g, out screen)))
+			throw new ArgumentException("nothing named " + name + " is on the screen");
 		return screen;
 	}
 

@@ -405,6 +405,7 @@ public static class Scenes
 		Engine.Set(gui, "_airstrikeButton", Btn<ButtonCounter>(hud, "Airstrike", -1.4f, -1.8f, 0.8f, 0.8f));
 		Engine.Set(gui, "_extraCatPrefab", Cat("ExtraCat", 0, 0, typeof(Character), true));
 		ClusterBullet bomb = (ClusterBullet)Cat("Bomb", 0, 0, typeof(ClusterBullet), true);
+		bomb.GetComponent<CircleCollider2D>().radius = 0.2f;
 		bomb.rigidbody2D.isKinematic = false;
 		Engine.Set(bomb, "_idleAnimCount", 0);
 		PwpAirstrike airstrike = Prefab(Obj(null, "Airstrike", 0, 0, typeof(PwpAirstrike)).GetComponent<PwpAirstrike>());
