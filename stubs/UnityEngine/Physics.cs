@@ -126,7 +126,6 @@ namespace UnityEngine
 				.OrderBy(c => c.transform.position.z);
 		}
 
-		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, ~(1 << 2)); }
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
 		{
 			return Colliders(layerMask).FirstOrDefault(c => c.Contains(point));

@@ -54,7 +54,6 @@ namespace UnityEngine
 		static Vector3 s_mouse;
 
 		public static Touch[] touches { get { return s_touches; } }
-		public static int touchCount { get { return s_touches.Length; } }
 		public static Vector3 mousePosition { get { return s_mouse; } }
 		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
 
