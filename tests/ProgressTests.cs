@@ -34,7 +34,10 @@ public class ProgressTests : Play
 		Assert.Contains("level1 (200,300)\n  Number(Clone) (200,310) \"1\"\n  Star(Clone) (157,216)\n  Star(Clone) (199,216)\n  Star(Clone) (239,216)\n"
 			+ "level2 (400,300)\n  Number(Clone) (400,310) \"2\"\n  Star(Clone) (357,216)\nlevel3 (600,300) \"locked\"", S("tap 400 250", "show"));
 		Assert.Equal(2, G.getSelectedWorld());
+		// A still tap, even on a locked level, keeps the page; a swipe or Next changes it.
+		Assert.Contains("level1 (200,300)", S("tap level3", "wait 2", "show"));
 		Assert.Contains("level7 (200,300)\n  Number(Clone) (200,310) \"7\"\nlevel8 (400,300) \"locked\"", S("tap Next", "wait 2", "show"));
+		Assert.Contains("level1 (200,300)", S("drag 100 240 600 240", "wait 2", "show"));
 		string s = S("key escape", "show");
 		Assert.StartsWith("scene MenuWorlds", s);
 		Assert.Contains("World2Up (400,260)", s);

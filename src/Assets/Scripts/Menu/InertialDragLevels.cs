@@ -124,6 +124,7 @@ public class InertialDragLevels : MonoBehaviour
 		InitialPosition = Camera.main.WorldToScreenPoint(gameObject.transform.position);
 		
 		StartScreenPoint = new Vector3(Input.mousePosition.x, transform.position.y,InitialPosition.z);
+		CurScreenPoint = StartScreenPoint;
 		
 		CurPosition = Camera.main.ScreenToWorldPoint(StartScreenPoint);
 		Offset = transform.position - CurPosition;
