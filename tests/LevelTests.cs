@@ -39,6 +39,20 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void APullBegunWhileTheCatJumpsInStillHandsItOver()
+	{
+		Run("tap Play", "tap World1", "tap level1", "wait 2");
+		for (int i = 0; i < 7; i++) Run("tap 400 240");
+		Run("wait 2.3");
+		Character cat = InGame.Instance.getNextCharacter();
+		Assert.Equal(Character.STATE_CHARGINGSLINGSHOT, cat._State);
+		Run("drag Slingshot 400 130");
+		Assert.NotSame(cat, InGame.Instance.getNextCharacter());
+		Recharge();
+		Assert.Equal(Character.STATE_WAITINGSLINGSHOT, InGame.Instance.getNextCharacter()._State);
+	}
+
+	[Fact]
 	public void NoEnemyLeftWinsWithABonusPerUnusedCatAndStars()
 	{
 		Level();
@@ -137,12 +151,36 @@ public class LevelTests : Play
 		Level();
 		CameraMotion motion = Camera.main.GetComponent<CameraMotion>();
 		Assert.Equal("Slingshot", motion.Target.name);
+		Engine.Set(motion, "m_anchor", new Vector3(1, 0.5f, 0));
 		Run("tap 400 400");
 		Assert.Equal("ObstaclesPosition", motion.Target.name);
 		Run("wait 2");
+		// The camera settles at the target plus its anchor.
+		Assert.Equal(6, Camera.main.transform.position.x, 1);
+		Assert.Equal(0.5f, Camera.main.transform.position.y, 1);
 		float size = Camera.main.orthographicSize;
 		Run("pinch 500 300 100 300");
 		Assert.True(Camera.main.orthographicSize < size);
+	}
+
+	[Fact]
+	public void BackgroundLayersFollowOnlyTheMovesOfTheirTarget()
+	{
+		Transform target = null, layer = null;
+		Engine.Build(() =>
+		{
+			target = new GameObject("Target").transform;
+			target.position = new Vector3(5, 0, 0);
+			layer = new GameObject("Layer").transform;
+			Background background = new GameObject("Background").AddComponent<Background>();
+			background.Target = target;
+			Engine.Set(background, "m_layers", new[] { new BackgroundLayer(layer, new Vector3(0.5f, 0.5f, 0)) });
+		});
+		Run("wait 0.1");
+		Assert.Equal(0, layer.position.x);
+		target.position = new Vector3(7, 0, 0);
+		Run("wait 0.1");
+		Assert.Equal(1, layer.position.x, 3);
 	}
 
 	[Fact]

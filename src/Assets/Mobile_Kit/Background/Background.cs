@@ -60,7 +60,7 @@ public class Background : MonoBehaviour
 	}
 
 	void Awake () {
-		this.m_dtPosition = this.transform.position;
+		this.m_dtPosition = this.Target == null ? this.transform.position : this.Target.position;
 	}
 	
 	void Update () {

@@ -197,7 +197,7 @@ public class CameraMotion : MonoBehaviour {
 				{
 					OnPointerDown(t.position,t.fingerId);
 				}
-				else if(t.phase==TouchPhase.Ended)
+				else if(t.phase==TouchPhase.Ended||t.phase==TouchPhase.Canceled)
 				{
 					OnPointerUp(t.position,t.fingerId);
 				}
@@ -218,9 +218,8 @@ public class CameraMotion : MonoBehaviour {
 			{
 				if(Target!=null)
 				{
-					Vector3 trP=Target.position;
+					Vector3 trP=Target.position+m_anchor;
 					Vector3 smP=Vector3.Lerp(transform.position, trP, TrackSpeed * Time.fixedDeltaTime);
-					smP+=m_anchor;
 					smP=FreezeAxis(smP,old);
 					smP=Clamp(smP);
 					transform.position=smP;
@@ -229,7 +228,7 @@ public class CameraMotion : MonoBehaviour {
 			else if(HasInertia()&&!Dragging)
 			{
 				Vector3 np=transform.position + m_inertia;
-				m_inertia *= m_inertiaPower * Time.fixedDeltaTime;
+				m_inertia *= Mathf.Clamp01(m_inertiaPower * Time.fixedDeltaTime);
 				np=FreezeAxis(np,old);
 				np=Clamp(np);
 				transform.position = np;

@@ -54,7 +54,7 @@ public class Slingshot : MonoBehaviour
 		}
 
 		if (_state == State.Throwing) {
-			if (_character.transform.position.x >= _characterPlace.transform.position.x) {
+			if (_character.transform.position.x >= _firstPosition.x) {
 				finishCharacterThrowing ();
 			}
 		}
