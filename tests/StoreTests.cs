@@ -25,11 +25,13 @@ public class StoreTests : Play
 	public void SavedStoreComesBackOnNextStartUnlessKeyDiffers()
 	{
 		T(Fat).Quantity = 5;
+		S.Give(T(Air), 1);
 		S.Coins = 7;
 		S.Save();
 		Assert.Equal(5, Saved(Fat));
 		Start(Saves);
 		Assert.Equal((5f, 1f, 7f), (T(Fat).Quantity, T(Cat).Quantity, S.Coins));
+		Assert.Equal((false, true), (T(Fat).Equipped, T(Air).Equipped));
 		Engine.Reset();
 		File.WriteAllText(StoreFile, File.ReadAllText(StoreFile).Replace("cat-slingshot", "other"));
 		Start(Saves);

@@ -62,7 +62,8 @@ namespace Market
 			quantity 	= node["Quantity"].AsFloat;
 
 			Quantity = quantity;
-            Store.Instance.Equip(this);
+            if (equipped)
+                Store.Instance.Equip(this);
 		}
 
 		public bool IsIAP()
