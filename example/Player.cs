@@ -61,7 +61,12 @@ public static class Player
 		return true;
 	}
 
-	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+	static float Number(string s)
+	{
+		float f;
+		if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) throw new ArgumentException(s + " is not a number");
+		return f;
+	}
 	static Vector2 Point(string x, string y) { return new Vector2(Number(x), Number(y)); }
 	static Touch Finger(int id, Vector2 at, TouchPhase phase) { return new Touch(id, at, phase); }
 
