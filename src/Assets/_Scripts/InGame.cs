@@ -407,7 +407,7 @@ public class InGame : MonoBehaviour {
 			_ammunitions.RemoveAt(_ammunitions.Count - 1);
 			Invoke("checkUnusedCharacter", 1f);
 		} else {
-			LevelData ld = GameMain.Instance.getSelectedLevelData();
+			LevelData ld = GameMain.Instance != null ? GameMain.Instance.getSelectedLevelData() : null;
 			int stars = 1;
 			if (_score >= _targetScore2Star) {
 				stars = 2;
@@ -415,13 +415,13 @@ public class InGame : MonoBehaviour {
 			if (_score >= _targetScore3Star) {
 				stars = 3;
 			}
-			if (_score > ld.BestScore) {
+			if (ld != null && _score > ld.BestScore) {
 				ld.BestScore = _score;
 				ld.Stars = stars;
 				GameMain.Instance.saveLevel(ld);
 			}
 			
-			ld = GameMain.Instance.getNextLevelData();
+			ld = GameMain.Instance != null ? GameMain.Instance.getNextLevelData() : null;
 			if (ld != null && ld.Locked) {
 				ld.Locked = false;
 				GameMain.Instance.saveLevel(ld);

@@ -107,6 +107,7 @@ public class ButtonCounter : Button {
 			if(Number>0)
 			{
 				_counter.SetActive(true);
+				setText(_number.ToString());
 			}
 		}
 	}

@@ -44,6 +44,15 @@ public class ButtonExtended : Button {
 		this.m_pressedd.SetActive(true);
 	}
 	
+	protected override void OnMouseUp_Inherit () {
+		if(!_enabled)
+			return;
+
+		base.OnMouseUp_Inherit();
+		this.m_normal.SetActive(true);
+		this.m_pressedd.SetActive(false);
+	}
+	
 	protected override void OnPointerUp (Vector3 position) {
 		if(!_enabled)
 			return;

@@ -109,6 +109,7 @@ public class InertialDrag : MonoBehaviour {
 		_initialPosition = Camera.main.WorldToScreenPoint(gameObject.transform.position);
 		
 		_startScreenPoint = new Vector3(position.x, transform.position.y, _initialPosition.z);
+		_currentScreenPoint = _startScreenPoint;
 		
 		_currentPosition = Camera.main.ScreenToWorldPoint(_startScreenPoint);
 		_offset = transform.position - _currentPosition;

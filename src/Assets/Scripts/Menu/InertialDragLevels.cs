@@ -123,7 +123,7 @@ public class InertialDragLevels : MonoBehaviour
 		
 		InitialPosition = Camera.main.WorldToScreenPoint(gameObject.transform.position);
 		
-		StartScreenPoint = new Vector3(Input.mousePosition.x, transform.position.y,InitialPosition.z);
+		StartScreenPoint = new Vector3(position.x, transform.position.y,InitialPosition.z);
 		CurScreenPoint = StartScreenPoint;
 		
 		CurPosition = Camera.main.ScreenToWorldPoint(StartScreenPoint);
@@ -132,7 +132,7 @@ public class InertialDragLevels : MonoBehaviour
 		
 	void touchMove(Vector3 position)
 	{
-		CurScreenPoint = new Vector3(Input.mousePosition.x,transform.position.y,InitialPosition.z);
+		CurScreenPoint = new Vector3(position.x,transform.position.y,InitialPosition.z);
 		CurPosition = Camera.main.ScreenToWorldPoint(CurScreenPoint) + Offset;
 		CurPosition.y = transform.position.y;
 		CurPosition.z = transform.position.z;

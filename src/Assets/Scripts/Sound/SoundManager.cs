@@ -40,9 +40,9 @@ public class SoundManager : MonoBehaviour
     /// </summary>
 	public void playSound(AudioClip audioClip, int channel = 1, bool looped = false)
 	{
-        if (channel >= _audioChannelsSize)//not enough channels available so the sound falls back to channel 1
+        if (channel >= _audioChannelsSize)//not enough channels available so the sound falls back to channel 1, or 0 if it is the only one
 		{
-			channel = 1;
+			channel = _audioChannelsSize > 1 ? 1 : 0;
 		}
 
         AudioSource channelAudio = _audioChannels[channel];

@@ -53,7 +53,7 @@ public class TextOutlineScript : MonoBehaviour
 			Vector3 original = camera.WorldToScreenPoint (transform.position);
 			outlineColor.a = textMesh.color.a;
 
-			for (int i = 0; i < transform.childCount; i++)
+			for (int i = 0; i < 8; i++)
 			{
 				example = border[i];
 				example.color = outlineColor;
