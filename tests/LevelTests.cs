@@ -5,12 +5,12 @@ using Xunit;
 
 public class LevelTests : Play
 {
-	// Level 1-1 from the main menu, its tutorials closed, the first cat in the slingshot.
-	void Level()
+	// Level 1-1 from the main menu, its tutorials closed, then the wait (by default till the first cat is in the slingshot).
+	void Level(string wait = "3")
 	{
 		Run("tap Play", "tap World1", "tap level1", "wait 2");
 		for (int i = 0; i < 7; i++) Run("tap 400 240");
-		Run("wait 3");
+		Run("wait " + wait);
 	}
 
 	// The camera back on the slingshot, the next cat in it.
@@ -41,9 +41,7 @@ public class LevelTests : Play
 	[Fact]
 	public void APullBegunWhileTheCatJumpsInStillHandsItOver()
 	{
-		Run("tap Play", "tap World1", "tap level1", "wait 2");
-		for (int i = 0; i < 7; i++) Run("tap 400 240");
-		Run("wait 2.3");
+		Level("2.3");
 		Character cat = InGame.Instance.getNextCharacter();
 		Assert.Equal(Character.STATE_CHARGINGSLINGSHOT, cat._State);
 		Run("drag Slingshot 400 130");
