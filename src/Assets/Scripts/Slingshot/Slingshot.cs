@@ -98,7 +98,7 @@ public class Slingshot : MonoBehaviour
             Vector2 direction = Vector2.zero;
             direction.Set(_characterPlace.position.x - newPosition.x, _characterPlace.position.y - newPosition.y);
             Vector3 rotation = _character.transform.rotation.eulerAngles;
-            rotation.z = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
+            rotation.z = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
             _character.transform.eulerAngles = rotation;
             rotation = _character.transform.rotation.eulerAngles;
             if (rotation.z < 270 && rotation.z > 90)

@@ -26,7 +26,7 @@ public class ShotPath : MonoBehaviour {
 				Vector3 position = lastSprite.transform.position + (distance.normalized * _distanceBetweenSprites);
 				Vector3 rotation = lastSprite.transform.rotation.eulerAngles;
 				if (_rotateSprites) {
-					rotation.z = Mathf.Atan2(distance.x, distance.y) * 57.29578f;
+					rotation.z = Mathf.Atan2(distance.x, distance.y) * Mathf.Rad2Deg;
 					rotation.z = -rotation.z;
 				}
 
