@@ -318,7 +318,7 @@ public class InertialDragLevels : MonoBehaviour
 	{
 		if(button.audio != null && button.audio.enabled)
 		{
-			((GameObject)GameMain.Instance.gameObject).GetComponent<SoundManager>().playSound(
+			GameMain.Instance.gameObject.GetComponent<SoundManager>().playSound(
 					button.audio.clip,
 					1,
 					false);
@@ -336,7 +336,7 @@ public class InertialDragLevels : MonoBehaviour
 	{
 		if(button.audio != null && button.audio.enabled)
 		{
-			((GameObject)GameMain.Instance.gameObject).GetComponent<SoundManager>().playSound(
+			GameMain.Instance.gameObject.GetComponent<SoundManager>().playSound(
 					button.audio.clip,
 					1,
 					false);

@@ -59,7 +59,7 @@ public class MenuMain : MonoBehaviour , IBXListener{
 		_soundButton.toggleValue(!AudioListener.pause);
 	}
 	
-	new void Update()
+	void Update()
 	{
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
