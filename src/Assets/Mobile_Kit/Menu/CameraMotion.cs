@@ -329,11 +329,11 @@ public class CameraMotion : MonoBehaviour {
 				
 				if(m_camera!=null)
 				{
-					float m_zoom = m_camera.orthographicSize;
-					m_zoom -= (cDistance - this.m_lastZoomDistance) * ZoomSensibility;
-					m_zoom = Mathf.Clamp(m_zoom, m_minZoom, m_maxZoom);
-					m_zoom = Clamp(m_zoom);
-					m_camera.orthographicSize = m_zoom;
+					float zoom = m_camera.orthographicSize;
+					zoom -= (cDistance - this.m_lastZoomDistance) * ZoomSensibility;
+					zoom = Mathf.Clamp(zoom, m_minZoom, m_maxZoom);
+					zoom = Clamp(zoom);
+					m_camera.orthographicSize = zoom;
 					transform.position=Clamp(transform.position);
 				}
 				
@@ -412,7 +412,7 @@ public class CameraMotion : MonoBehaviour {
 		if(m_trBorder==null || m_blBorder==null)
 			return zoom;
 
-		float m_zoomBuilding = m_camera.orthographicSize;
+		float savedZoom = m_camera.orthographicSize;
 		m_camera.orthographicSize = zoom;
 		Vector3 psC = m_camera.WorldToScreenPoint(transform.position);
 		Vector3 bsBL = m_camera.WorldToScreenPoint(m_blBorder.transform.position);
@@ -442,7 +442,7 @@ public class CameraMotion : MonoBehaviour {
 			}
 		}
 
-		m_camera.orthographicSize = m_zoomBuilding;
+		m_camera.orthographicSize = savedZoom;
 		return zoomBuilding;
 	}
 	
