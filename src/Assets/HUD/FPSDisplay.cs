@@ -32,9 +32,7 @@ public class FPSDisplay : MonoBehaviour
 		if ( _timeLeft <= 0.0 ) {
 			// display two fractional digits (f2 format)
 			float fps = _accum/_frames;
-			string format;
-			format = System.String.Format("FPS: {0:F2}",fps);
-			guiText.text = format;
+			guiText.text = System.String.Format("FPS: {0:F2}",fps);
 			
 			_timeLeft = _updateInterval;
 			_accum = 0.0f;

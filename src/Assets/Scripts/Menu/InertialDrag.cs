@@ -230,9 +230,7 @@ public class InertialDrag : MonoBehaviour {
 		float dif = _startScreenPoint.x - _currentScreenPoint.x;
 		dif = Mathf.Abs(dif);
 		
-		bool cond = dif > _dragThreshold;
-		
-		return cond;
+		return dif > _dragThreshold;
 	}
 	
 	IEnumerator YieldDraggingEnd()

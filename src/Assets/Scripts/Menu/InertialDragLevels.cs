@@ -374,9 +374,7 @@ public class InertialDragLevels : MonoBehaviour
 		float dif = StartScreenPoint.x - CurScreenPoint.x;
 		dif = Mathf.Abs(dif);
 		
-		bool cond = dif > _dragThreshold;
-		
-		return cond;
+		return dif > _dragThreshold;
 	}
 	
 	IEnumerator YieldDraggingEnd()
